@@ -75,6 +75,9 @@ public class GameController : MonoBehaviour {
 	}
 	
 	void InitMusic() {
+		if (musicController != null) {
+			musicController.GetComponent<AudioSource>().clip = musicController.inGameMusic;
+		}
 	}
 	
 	void Reset() {
