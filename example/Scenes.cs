@@ -175,11 +175,15 @@ public static class Scenes {
 		indicators.playerProgress = Make<Slider>("playerProgress");
 		indicators.comPlayerProgress = Make<Slider>("comPlayerProgress");
 
-		GameObject opponent = Car("opponent", prefabs, -1.2f);
+		racer.comCars = new AIController[] { Opponent("opponent", prefabs), Opponent("rival", prefabs) };
+	}
+
+	static AIController Opponent(string name, Transform prefabs) {
+		GameObject opponent = Car(name, prefabs, -1.2f);
 		AIController ai = opponent.AddComponent<AIController>();
 		ai.frontLeftRadar = Make("frontLeftRadar", opponent.transform, -0.8f, 0.5f, 3).transform;
 		ai.frontRightRadar = Make("frontRightRadar", opponent.transform, 0.8f, 0.5f, 3).transform;
-		racer.comCars = new AIController[] { ai };
+		return ai;
 	}
 
 	static BoxCollider Box(GameObject car) {

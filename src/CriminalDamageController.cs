@@ -49,7 +49,7 @@ public class CriminalDamageController: MonoBehaviour {
 	
 	public void TakeDamage(float amount) {
 		health -= amount;
-		if (health < 0) {
+		if (health <= 0) {
 			impactEmmiter.transform.position = this.transform.position;
 			impactEmmiter.Emit(10);
 			

@@ -47,7 +47,7 @@ public class RacerGameController : RacerGameControllerNoOpponent, GameController
 
 		uiController = transform.GetComponent<UIController>();
 
-		int random = Random.Range (0, comCars.Length-1);
+		int random = Random.Range (0, comCars.Length);
 		if (isInTestMode)
 		{
 			VehicleSelectController.SELECTED_VEHICLE_INDEX = testModeCarIndex;

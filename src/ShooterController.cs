@@ -85,7 +85,7 @@ public class ShooterController : MonoBehaviour
                 }
             }
 
-            if (health < 0)
+            if (health <= 0)
             {
                 StopFiring();
                 bulletsEmmiter.Clear();

@@ -47,16 +47,16 @@ public class TrafficGenerator : MonoBehaviour {
 
 	void GenerateVehicle(int laneIndex)
 	{
-		if (vehicleCount > maxActiveVehicles)
+		if (vehicleCount >= maxActiveVehicles)
 		{
 			return;
 		}
 
-		int index = Random.Range(0, vehiclesPool.Length - 1);
+		int index = Random.Range(0, vehiclesPool.Length);
 		TrafficVehicleController vehicle = vehiclesPool[index];
 		if (vehicle.gameObject.activeSelf)
 		{
-			if (index < vehiclesPool.Length - 2)
+			if (index < vehiclesPool.Length - 1)
 			{
 				vehicle = vehiclesPool[index + 1];
 			}

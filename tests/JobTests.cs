@@ -110,8 +110,10 @@ public class JobTests {
 
 	[Fact]
 	public void RaceIsLostWhenTheOpponentFinishesFirst() {
-		Play.LoadWithoutTraffic("race");
+		// With this seed the race picks the last of the example's two opponent cars.
+		Play.LoadWithoutTraffic("race", 3);
 		var race = Play.Find<RacerGameController>();
+		Assert.Equal("rival", race.comController.gameObject.name);
 		Play.Until(() => race.raceFinishedDialog.activeSelf, 120);
 		Assert.Equal("YOU LOSE!", race.lblRaceFinishedTitle.text);
 		Assert.Equal("-$100", race.lblRaceFinishedResult.text);
@@ -169,7 +171,7 @@ public class JobTests {
 		Play.Game.trafficGenerator.criminalCarsQuota = 0;
 		Play.Until(() => shooter.health < 100);
 		Play.Until(() => Play.Game.state == GameController.State.GAME_OVER, 5);
-		Assert.True(shooter.health < 0);
+		Assert.Equal(0, shooter.health);
 		Assert.Equal(shooter.health, Play.Find<UIShooterController>().healthBar.value);
 	}
 

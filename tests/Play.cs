@@ -9,11 +9,11 @@ using Xunit;
 
 /// <summary>Plays the example's scenes as the host does: frames of 1/60 s, handlers as buttons call them.</summary>
 static class Play {
-	public static void Load(string mode, int scene) {
+	public static void Load(string mode, int scene, int seed = 7) {
 		PlayerPrefs.DeleteAll();
 		Time.timeScale = 1;
 		Input.acceleration = new Vector3();
-		UnityEngine.Random.InitState(7);
+		UnityEngine.Random.InitState(seed);
 		VehicleSelectController.SELECTED_VEHICLE_INDEX = 0;
 		GameController.GAME_OVER_COUNT = 0;
 		TrafficGenerator.IsTwoWay = false;
@@ -49,8 +49,8 @@ static class Play {
 	public static CarController Car { get { return Game.carController; } }
 
 	/// <summary>Loads the game scene with the traffic generator switched off.</summary>
-	public static void LoadWithoutTraffic(string mode) {
-		Load(mode, 2);
+	public static void LoadWithoutTraffic(string mode, int seed = 7) {
+		Load(mode, 2, seed);
 		Game.trafficGenerator.maxActiveVehicles = -1;
 		Engine.Frame(1f / 60);
 	}
