@@ -179,8 +179,6 @@ public class GameController : MonoBehaviour {
 	}
 
 	void PrepareGameResult() {
-		int currentHighScore = PrefsHelper.GetInt("prefs_highscore", 0);
-
 		if (scoreController.IsHighScore()) {
 			uiController.lblGameOverTitle.text = "Crashed!";
 		} else {

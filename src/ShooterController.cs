@@ -78,7 +78,6 @@ public class ShooterController : MonoBehaviour
                 hitEmitter.transform.position = hit.point;
                 hitEmitter.enableEmission = true;
 
-                CriminalDamageController enemy = hit.transform.gameObject.GetComponent<CriminalDamageController>();
                 if (hit.transform.tag.Equals(TrafficVehicleController.TAG))
                 {
                     TakeDamage(2);
