@@ -73,15 +73,15 @@ public class AIController : MonoBehaviour {
 		if(Physics.Raycast(frontLeftRadar.position, new Vector3(0, 0, distance), out hit, 6f) || Physics.Raycast(frontRightRadar.position, new Vector3(0, 0, distance), out hit, 6f)) {
 			if(hit.collider.tag != TrafficVehicleController.TAG) return;
 
-			float speedTmp = hit.collider.transform.GetComponent<TrafficVehicleController>().currentSpeed;
+			float speedAhead = hit.collider.transform.GetComponent<TrafficVehicleController>().currentSpeed;
 
 			// For example, with traffic at 10 and this car at 14, it brakes. If the gap along z is
 			// then 4, its speed is set to 11.
-			if(carController.currentSpeed > speedTmp+3f) {
+			if(carController.currentSpeed > speedAhead+3f) {
                 carController.PressBrake();
             }
 			if(hit.collider.transform.position.z-transform.position.z < 5) {
-				carController.currentSpeed = speedTmp+1f;
+				carController.currentSpeed = speedAhead+1f;
 			}
 
             // The car keeps steering toward its current side while that side is clear. From
@@ -98,7 +98,7 @@ public class AIController : MonoBehaviour {
                     steeringDirection = SteeringDirection.RIGHT;
 					deadlockTime = 0f;
                 } else {
-                    carController.currentSpeed = speedTmp;
+                    carController.currentSpeed = speedAhead;
                     steeringDirection = SteeringDirection.NEUTRAL;
 					
 					// Blocked time builds up across frames. After 2 seconds, the car ahead is
@@ -122,7 +122,7 @@ public class AIController : MonoBehaviour {
                     steeringDirection = SteeringDirection.LEFT;
 					deadlockTime = 0f;
                 } else {
-                    carController.currentSpeed = speedTmp;
+                    carController.currentSpeed = speedAhead;
                     steeringDirection = SteeringDirection.NEUTRAL;
 					
 					deadlockTime += Time.deltaTime;
@@ -144,7 +144,7 @@ public class AIController : MonoBehaviour {
                     steeringDirection = SteeringDirection.RIGHT;
 					deadlockTime = 0f;
                 } else {
-                    carController.currentSpeed = speedTmp;
+                    carController.currentSpeed = speedAhead;
                     steeringDirection = SteeringDirection.NEUTRAL;
 					
 					deadlockTime += Time.deltaTime;

@@ -28,7 +28,7 @@ public class RacerGameController : RacerGameControllerNoOpponent, GameController
 	public AIController[] comCars;
 
 	private bool raceFinished = false;
-	private string wl;
+	private string resultText;
 	private float startSpeed = 10;
 
 	private int playerFinishPosition = 1;
@@ -47,11 +47,11 @@ public class RacerGameController : RacerGameControllerNoOpponent, GameController
 
 		uiController = transform.GetComponent<UIController>();
 
-		int random = Random.Range (0, comCars.Length);
+		int comCarIndex = Random.Range (0, comCars.Length);
 		if (isInTestMode)
 		{
 			VehicleSelectController.SELECTED_VEHICLE_INDEX = testModeCarIndex;
-			random = testAICarIndex;
+			comCarIndex = testAICarIndex;
 		}
 
 		Transform playerCarTransform = Instantiate(playerCars[VehicleSelectController.SELECTED_VEHICLE_INDEX].transform) as Transform;
@@ -63,7 +63,7 @@ public class RacerGameController : RacerGameControllerNoOpponent, GameController
 		gameController.trafficGenerator.SetVehicleController(carController);
 		gameController.cameraController.target = carController.GetCameraTrack();
 		
-		comController = (Instantiate(comCars[random].transform) as Transform).GetComponent<AIController>();
+		comController = (Instantiate(comCars[comCarIndex].transform) as Transform).GetComponent<AIController>();
 		comController.racerGameController = this;
 		
 		transform.GetComponent<LevelIndicatorsController>().player = carController.transform;
@@ -146,23 +146,23 @@ public class RacerGameController : RacerGameControllerNoOpponent, GameController
 		
 		lblTitle.text = "Race finished!";
 
-		wl = string.Empty;
+		resultText = string.Empty;
 
 		//DEFINE WIN OR LOSE
 		if (playerFinishPosition == 1)
 		{
-			wl = "YOU WIN!";
+			resultText = "YOU WIN!";
 			// Play you win sound
 			gameController.cameraController.audioSource.PlayOneShot(cheeringSound);
 		}
 		else
 		{
-			wl = "YOU LOSE!";
+			resultText = "YOU LOSE!";
 			// Play you lose sound
 			gameController.cameraController.audioSource.PlayOneShot(dissapointedSound);
 		}
 
-		lblCountDown.text = wl;
+		lblCountDown.text = resultText;
 		
 	yield return new WaitForSeconds(1);
 
@@ -170,7 +170,7 @@ public class RacerGameController : RacerGameControllerNoOpponent, GameController
 		comController.carController.Pause();
 		
 		gameController.changeState (GameController.State.RACE_FINISHED);
-		lblRaceFinishedTitle.text = wl;
+		lblRaceFinishedTitle.text = resultText;
 
 		// PLAYER WINS MONEY (x2)
 		int award = 0;
